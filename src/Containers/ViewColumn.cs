@@ -1,0 +1,10 @@
+namespace SQLDataDictionary.Containers
+{
+    /// <summary>
+    /// View column with its own description.
+    /// </summary>
+    public class ViewColumn : Column
+    {
+        public string Description { get; set; }
+    }
+}

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SQLDataDictionary.Containers;
+using SQLDataDictionary.Core.Util;
 using SQLDataDictionary.Models;
 using SQLDataDictionary.Models.Types;
 

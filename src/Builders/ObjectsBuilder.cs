@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using SQLDataDictionary.Containers;
+using SQLDataDictionary.Core.Util;
 using SQLDataDictionary.Models;
 using SQLDataDictionary.Models.ObjectsTableAdapters;
 using SQLDataDictionary.Models.Types;

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using SQLDataDictionary.Views.Base;
-using SQLDataDictionary.Core.Exceptions;
-using SQLDataDictionary.Core;
 using System.Data.SqlClient;
 
 namespace SQLDataDictionary.Views

@@ -3,8 +3,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using SQLDataDictionary.Views.Base;
-using SQLDataDictionary.Core.Exceptions;
-using SQLDataDictionary.Core;
 
 namespace SQLDataDictionary.Views
 {

@@ -1,7 +1,7 @@
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.Rendering;
-using PdfSharp.Pdf;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
+using PdfSharpCore.Pdf;
 using SQLDataDictionary.Containers;
 using SQLDataDictionary.Models.Types;
 using System;
@@ -30,6 +30,18 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
         private Database database;
         private PDFDictionaryWriterSettings settings;
 
+        /// <summary>
+        /// Text is measured against this context to fit the grid columns.
+        /// </summary>
+        private static readonly PdfSharpCore.Drawing.XGraphics measureContext = PdfSharpCore.Drawing.XGraphics.CreateMeasureContext(
+            new PdfSharpCore.Drawing.XSize(2000, 2000), PdfSharpCore.Drawing.XGraphicsUnit.Point, PdfSharpCore.Drawing.XPageDirection.Downwards);
+
+        static PDFDictionaryWriter()
+        {
+            // Set once, before any font is used: a family not installed here is drawn with one that is.
+            PdfSharpCore.Fonts.GlobalFontSettings.FontResolver = new FallbackFontResolver();
+        }
+
         public PDFDictionaryWriter(Database database, PDFDictionaryWriterSettings settings)
         {
             this.database = database;
@@ -45,13 +57,14 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
         public override void WriteDictionary()
         {
             // Initialize the Document object
-            var document = new MigraDoc.DocumentObjectModel.Document();
+            var document = new MigraDocCore.DocumentObjectModel.Document();
 
             // write database
             WriteDatabase(document, database);
 
-            // Fonts are embedded so the PDF shows Verdana even where it is not installed.
-            MigraDoc.Rendering.PdfDocumentRenderer renderer = new MigraDoc.Rendering.PdfDocumentRenderer(embedFonts: true);
+            // Unicode output embeds the fonts, so the PDF shows them even where they are not
+            // installed.
+            MigraDocCore.Rendering.PdfDocumentRenderer renderer = new MigraDocCore.Rendering.PdfDocumentRenderer(true);
             renderer.Document = document;
 
             OnStatusUpdate("Finalizing PDF");
@@ -94,7 +107,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
 
             // write splash page
             d.LastSection.AddParagraph();
-            d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(14));
+            d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(14));
             d.LastSection.LastParagraph.Format.Alignment = ParagraphAlignment.Center;
 
             d.LastSection.LastParagraph.AddText("Generated using ");
@@ -104,7 +117,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
 
             // write database name
             d.LastSection.AddParagraph();
-            d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(16));
+            d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(16));
             d.LastSection.LastParagraph.Format.Font.Bold = true;
             d.LastSection.LastParagraph.Format.Font.Underline = Underline.Single;
             d.LastSection.LastParagraph.Format.Alignment = ParagraphAlignment.Center;
@@ -115,7 +128,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             if (!string.IsNullOrEmpty(database.Description))
             {
                 d.LastSection.AddParagraph();
-                d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(14));
+                d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(14));
                 d.LastSection.LastParagraph.Format.Alignment = ParagraphAlignment.Center;
 
                 d.LastSection.LastParagraph.AddFormattedText("\n" + database.Description, TextFormat.Italic);
@@ -127,7 +140,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                 // The footer is added to the cover section only. The later sections define their
                 // own primary footers.
                 var footer = d.LastSection.Footers.Primary.AddParagraph();
-                footer.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                footer.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                 footer.Format.Alignment = ParagraphAlignment.Center;
                 footer.AddFormattedText(string.Format("(Last updated on {0})", GetNowAsFormattedString()), TextFormat.Italic);
             }
@@ -151,7 +164,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             d.LastSection.PageSetup.StartingNumber = 1;
 
             var footer1 = d.LastSection.Footers.Primary.AddParagraph();
-            footer1.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+            footer1.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
             footer1.Format.Font.Bold = true;
             footer1.Format.Alignment = ParagraphAlignment.Center;
             // The ROMAN format renders the page number as an upper-case roman numeral.
@@ -184,7 +197,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             d.LastSection.PageSetup.StartingNumber = 1;
 
             var footer2 = d.LastSection.Footers.Primary.AddParagraph();
-            footer2.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+            footer2.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
             footer2.Format.Font.Bold = true;
             footer2.Format.Alignment = ParagraphAlignment.Center;
             footer2.AddText("Page ");
@@ -201,7 +214,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                 // the next paragraph is the target of the TOC heading link.
                 WriteOutlineEntry(d, OutlineLevel.Level1, "Tables");
 
-                var font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
+                var font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
                 font.Underline = Underline.Single;
                 font.Bold = true;
 
@@ -229,7 +242,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                         {
                             // Otherwise an empty 12 pt paragraph acts as a blank line between
                             // objects.
-                            d.LastSection.AddParagraph().Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
+                            d.LastSection.AddParagraph().Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
                         }
                     }
 
@@ -251,7 +264,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
 
                 WriteOutlineEntry(d, OutlineLevel.Level1, "Views");
 
-                var font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
+                var font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
                 font.Underline = Underline.Single;
                 font.Bold = true;
 
@@ -273,7 +286,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                     {
                         if (!skipSpacing)
                         {
-                            d.LastSection.AddParagraph().Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
+                            d.LastSection.AddParagraph().Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
                         }
                     }
 
@@ -295,7 +308,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
 
                 WriteOutlineEntry(d, OutlineLevel.Level1, "Procedures");
 
-                var font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
+                var font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
                 font.Underline = Underline.Single;
                 font.Bold = true;
 
@@ -317,7 +330,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                     {
                         if (!skipSpacing)
                         {
-                            d.LastSection.AddParagraph().Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
+                            d.LastSection.AddParagraph().Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
                         }
                     }
 
@@ -339,7 +352,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
 
                 WriteOutlineEntry(d, OutlineLevel.Level1, "Functions");
 
-                var font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
+                var font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
                 font.Underline = Underline.Single;
                 font.Bold = true;
 
@@ -361,7 +374,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                     {
                         if (!skipSpacing)
                         {
-                            d.LastSection.AddParagraph().Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
+                            d.LastSection.AddParagraph().Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
                         }
                     }
 
@@ -378,7 +391,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
         private void WriteReferences(Document d, Database database, Table parentTable)
         {
             d.LastSection.AddParagraph();
-            d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+            d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
             d.LastSection.LastParagraph.AddLineBreak();
 
             var displayedTables = new Dictionary<string, string>();
@@ -399,7 +412,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             foreach (var reference in parentTable.References.OrderBy(r => r.ReferencedSchema).ThenBy(r => r.ReferencedTable))
             {
                 var hyperlink = d.LastSection.LastParagraph.AddHyperlink($"{reference.ReferencedSchema}.{reference.ReferencedTable}");
-                hyperlink.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                hyperlink.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                 hyperlink.AddFormattedText(new string('\t', currentLevel) + $"{reference.ReferencedSchema}.{reference.ReferencedTable}", TextFormat.Bold);
 
                 var columns = "";
@@ -441,7 +454,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
         private void WriteReferencedBy(Document d, Database database, Table parentTable)
         {
             d.LastSection.AddParagraph();
-            d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+            d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
             d.LastSection.LastParagraph.AddLineBreak();
 
             var displayedTables = new Dictionary<string, string>();
@@ -460,7 +473,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             foreach (var reference in parentTable.ReferencedBy.OrderBy(r => r.Schema).ThenBy(r => r.Table))
             {
                 var hyperlink = d.LastSection.LastParagraph.AddHyperlink($"{reference.Schema}.{reference.Table}");
-                hyperlink.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                hyperlink.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                 hyperlink.AddFormattedText(new string('\t', currentLevel) + $"{reference.Schema}.{reference.Table}", TextFormat.Bold);
 
                 var columns = "";
@@ -505,16 +518,16 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                 // have its margins set before this runs.
                 d.LastSection.LastParagraph.Format.AddTabStop(Unit.FromMillimeter(d.LastSection.PageSetup.PageWidth.Millimeter - d.LastSection.PageSetup.LeftMargin.Millimeter - d.LastSection.PageSetup.RightMargin.Millimeter), TabAlignment.Right, TabLeader.Dots);
                 d.LastSection.LastParagraph.Format.LineSpacingRule = LineSpacingRule.OnePtFive;
-                d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                 d.LastSection.LastParagraph.AddLineBreak();
 
-                var titleFont = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
+                var titleFont = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
                 titleFont.Underline = Underline.Single;
                 titleFont.Bold = true;
 
                 // Links to the "Tables" bookmark placed on the category heading in the body.
                 var hyperlink = d.LastSection.LastParagraph.AddHyperlink("Tables");
-                hyperlink.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
+                hyperlink.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
                 hyperlink.AddFormattedText("Tables:\n", titleFont);
 
                 foreach (var table in tables.OrderBy(t => t.Schema).ThenBy(t => t.Name))
@@ -522,9 +535,9 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                     d.LastSection.AddParagraph();
                     d.LastSection.LastParagraph.Format.AddTabStop(Unit.FromMillimeter(d.LastSection.PageSetup.PageWidth.Millimeter - d.LastSection.PageSetup.LeftMargin.Millimeter - d.LastSection.PageSetup.RightMargin.Millimeter), TabAlignment.Right, TabLeader.Dots);
                     d.LastSection.LastParagraph.Format.LineSpacingRule = LineSpacingRule.OnePtFive;
-                    d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                    d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                     hyperlink = d.LastSection.LastParagraph.AddHyperlink($"{table.Schema}.{table.Name}");
-                    hyperlink.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
+                    hyperlink.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
                     // Each tab stop is set per paragraph because a paragraph's format does not
                     // carry over to the next one.
                     hyperlink.AddFormattedText($"{table.Schema}.{table.Name}" + NBSP, TextFormat.Bold);
@@ -576,15 +589,15 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                 d.LastSection.AddParagraph();
                 d.LastSection.LastParagraph.Format.AddTabStop(Unit.FromMillimeter(d.LastSection.PageSetup.PageWidth.Millimeter - d.LastSection.PageSetup.LeftMargin.Millimeter - d.LastSection.PageSetup.RightMargin.Millimeter), TabAlignment.Right, TabLeader.Dots);
                 d.LastSection.LastParagraph.Format.LineSpacingRule = LineSpacingRule.OnePtFive;
-                d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                 d.LastSection.LastParagraph.AddLineBreak();
 
-                var titleFont = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
+                var titleFont = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
                 titleFont.Underline = Underline.Single;
                 titleFont.Bold = true;
 
                 var hyperlink = d.LastSection.LastParagraph.AddHyperlink("Views");
-                hyperlink.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
+                hyperlink.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
                 hyperlink.AddFormattedText("Views:\n", titleFont);
 
                 foreach (var view in views.OrderBy(v => v.Schema).ThenBy(v => v.Name))
@@ -592,9 +605,9 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                     d.LastSection.AddParagraph();
                     d.LastSection.LastParagraph.Format.AddTabStop(Unit.FromMillimeter(d.LastSection.PageSetup.PageWidth.Millimeter - d.LastSection.PageSetup.LeftMargin.Millimeter - d.LastSection.PageSetup.RightMargin.Millimeter), TabAlignment.Right, TabLeader.Dots);
                     d.LastSection.LastParagraph.Format.LineSpacingRule = LineSpacingRule.OnePtFive;
-                    d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                    d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                     hyperlink = d.LastSection.LastParagraph.AddHyperlink($"{view.Schema}.{view.Name}");
-                    hyperlink.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
+                    hyperlink.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
                     hyperlink.AddFormattedText($"{view.Schema}.{view.Name}" + NBSP, TextFormat.Bold);
 
                     hyperlink.AddTab();
@@ -623,15 +636,15 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                 d.LastSection.AddParagraph();
                 d.LastSection.LastParagraph.Format.AddTabStop(Unit.FromMillimeter(d.LastSection.PageSetup.PageWidth.Millimeter - d.LastSection.PageSetup.LeftMargin.Millimeter - d.LastSection.PageSetup.RightMargin.Millimeter), TabAlignment.Right, TabLeader.Dots);
                 d.LastSection.LastParagraph.Format.LineSpacingRule = LineSpacingRule.OnePtFive;
-                d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                 d.LastSection.LastParagraph.AddLineBreak();
 
-                var titleFont = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
+                var titleFont = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
                 titleFont.Underline = Underline.Single;
                 titleFont.Bold = true;
 
                 var hyperlink = d.LastSection.LastParagraph.AddHyperlink("Functions");
-                hyperlink.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
+                hyperlink.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
                 hyperlink.AddFormattedText("Functions:\n", titleFont);
 
                 foreach (var function in functions.OrderBy(function => function.Schema).ThenBy(function => function.Name))
@@ -639,9 +652,9 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                     d.LastSection.AddParagraph();
                     d.LastSection.LastParagraph.Format.AddTabStop(Unit.FromMillimeter(d.LastSection.PageSetup.PageWidth.Millimeter - d.LastSection.PageSetup.LeftMargin.Millimeter - d.LastSection.PageSetup.RightMargin.Millimeter), TabAlignment.Right, TabLeader.Dots);
                     d.LastSection.LastParagraph.Format.LineSpacingRule = LineSpacingRule.OnePtFive;
-                    d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                    d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                     hyperlink = d.LastSection.LastParagraph.AddHyperlink($"{function.Schema}.{function.Name}");
-                    hyperlink.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
+                    hyperlink.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
                     hyperlink.AddFormattedText($"{function.Schema}.{function.Name}" + NBSP, TextFormat.Bold);
 
                     hyperlink.AddTab();
@@ -670,15 +683,15 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                 d.LastSection.AddParagraph();
                 d.LastSection.LastParagraph.Format.AddTabStop(Unit.FromMillimeter(d.LastSection.PageSetup.PageWidth.Millimeter - d.LastSection.PageSetup.LeftMargin.Millimeter - d.LastSection.PageSetup.RightMargin.Millimeter), TabAlignment.Right, TabLeader.Dots);
                 d.LastSection.LastParagraph.Format.LineSpacingRule = LineSpacingRule.OnePtFive;
-                d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                 d.LastSection.LastParagraph.AddLineBreak();
 
-                var titleFont = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
+                var titleFont = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(12));
                 titleFont.Underline = Underline.Single;
                 titleFont.Bold = true;
 
                 var hyperlink = d.LastSection.LastParagraph.AddHyperlink("Procedures");
-                hyperlink.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
+                hyperlink.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
                 hyperlink.AddFormattedText("Procedures:\n", titleFont);
 
                 foreach (var proc in procedures.OrderBy(proc => proc.Schema).ThenBy(proc => proc.Name))
@@ -686,9 +699,9 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                     d.LastSection.AddParagraph();
                     d.LastSection.LastParagraph.Format.AddTabStop(Unit.FromMillimeter(d.LastSection.PageSetup.PageWidth.Millimeter - d.LastSection.PageSetup.LeftMargin.Millimeter - d.LastSection.PageSetup.RightMargin.Millimeter), TabAlignment.Right, TabLeader.Dots);
                     d.LastSection.LastParagraph.Format.LineSpacingRule = LineSpacingRule.OnePtFive;
-                    d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                    d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                     hyperlink = d.LastSection.LastParagraph.AddHyperlink($"{proc.Schema}.{proc.Name}");
-                    hyperlink.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
+                    hyperlink.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
                     hyperlink.AddFormattedText($"{proc.Schema}.{proc.Name}" + NBSP, TextFormat.Bold);
 
                     hyperlink.AddTab();
@@ -718,7 +731,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
 
             // write table
             d.LastSection.AddParagraph();
-            d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
+            d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
             // This bookmark is the target of the TOC link, the TOC page number and the links from
             // other objects' usage and reference lists.
             d.LastSection.LastParagraph.AddBookmark($"{table.Schema}.{table.Name}");
@@ -738,7 +751,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             }
 
             d.LastSection.AddParagraph();
-            d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
+            d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
             d.LastSection.LastParagraph.AddText("\n");
 
             // write table description if populated
@@ -749,7 +762,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                 d.LastSection.LastParagraph.AddFormattedText("\t" + table.Description + "\n", TextFormat.Italic);
 
                 d.LastSection.AddParagraph();
-                d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(11));
+                d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(11));
                 d.LastSection.LastParagraph.AddText("\n");
             }
 
@@ -781,12 +794,12 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             if (triggers.Count > 0)
             {
                 d.LastSection.AddParagraph();
-                d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(9));
+                d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(9));
                 d.LastSection.LastParagraph.AddFormattedText("Triggers:\n\n", TextFormat.Bold);
                 foreach (var trigger in triggers.OrderBy(t => t.Name))
                 {
                     d.LastSection.AddParagraph();
-                    d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                    d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                     d.LastSection.LastParagraph.AddBookmark($"{schema}.{trigger.Name}");
                     d.LastSection.LastParagraph.AddFormattedText("\t" + trigger.Name, TextFormat.Bold);
 
@@ -833,7 +846,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                     if (!string.IsNullOrEmpty(trigger.Description))
                     {
                         d.LastSection.AddParagraph();
-                        d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                        d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                         d.LastSection.LastParagraph.AddFormattedText("\t\t" + trigger.Description + "\n\n", TextFormat.Italic);
                     }
                 }
@@ -849,8 +862,8 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             d.LastSection.AddTable();
             d.LastSection.LastTable.Rows.LeftIndent = Unit.FromPoint(0.8);
             d.LastSection.LastTable.Borders.Width = Unit.FromPoint(0.5);
-            d.LastSection.LastTable.Borders.Color = new MigraDoc.DocumentObjectModel.Color(128, 128, 128);
-            d.LastSection.LastTable.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+            d.LastSection.LastTable.Borders.Color = new MigraDocCore.DocumentObjectModel.Color(128, 128, 128);
+            d.LastSection.LastTable.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
 
             var spacing = Unit.FromPoint(3);
 
@@ -881,7 +894,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
 
             row = d.LastSection.LastTable.AddRow();
             row.Format.Alignment = ParagraphAlignment.Center;
-            row.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+            row.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
             row.Format.Font.Bold = true;
             row.Cells[colColumn.Index].AddParagraph("Column");
             row.Cells[colDataType.Index].AddParagraph("Data Type");
@@ -892,8 +905,8 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
 
             // Body text is measured with the table font. Header labels are measured with the
             // header row's bold font, so that each column is at least as wide as its label.
-            var measure1 = new TextMeasurement(d.LastSection.LastTable.Format.Font);
-            var measure2 = new TextMeasurement(d.LastSection.LastTable.Rows[0].Format.Font);
+            var measure1 = new TextMeasurement(measureContext, d.LastSection.LastTable.Format.Font);
+            var measure2 = new TextMeasurement(measureContext, d.LastSection.LastTable.Rows[0].Format.Font);
 
             var keysWidth = measure2.MeasureString("PK").Width;
             var colsWidth = measure2.MeasureString("Column").Width;
@@ -955,7 +968,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                 if (!string.IsNullOrEmpty(column.Description))
                 {
                     row = d.LastSection.LastTable.AddRow();
-                    row.Shading.Color = new MigraDoc.DocumentObjectModel.Color(216, 239, 243);
+                    row.Shading.Color = new MigraDocCore.DocumentObjectModel.Color(216, 239, 243);
                     // Merging five cells to the right makes the description row span all six
                     // columns. This number must equal the column count minus 1.
                     row.Cells[0].MergeRight = 5;
@@ -1007,12 +1020,12 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             if (table.Indexes.Count > 0)
             {
                 d.LastSection.AddParagraph();
-                d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(9));
+                d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(9));
                 d.LastSection.LastParagraph.AddFormattedText("Indexes:\n\n", TextFormat.Bold);
                 foreach (var index in table.Indexes.OrderBy(i => i.IsPrimaryKey ? 1 : 2).ThenBy(i => i.IsUnique ? 1 : 2).ThenBy(i => i.IsClustered ? 1 : 2).ThenBy(i => i.IsColumnstore ? 1 : 2).ThenBy(i => i.IsXML ? 1 : 2).ThenBy(i => i.Name))
                 {
                     d.LastSection.AddParagraph();
-                    d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                    d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                     d.LastSection.LastParagraph.AddFormattedText("\t" + index.Name, TextFormat.Bold);
 
                     var details = "";
@@ -1057,7 +1070,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                     if (!string.IsNullOrEmpty(index.Description))
                     {
                         d.LastSection.AddParagraph();
-                        d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                        d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                         d.LastSection.LastParagraph.AddFormattedText("\t\t" + index.Description + "\n\n", TextFormat.Italic);
                     }
 
@@ -1065,7 +1078,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                     foreach (var column in index.Columns.OrderBy(i => i.Position))
                     {
                         d.LastSection.AddParagraph();
-                        d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                        d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                         d.LastSection.LastParagraph.AddText("\t\t" + column.Name);
 
                         if (column.IsDescending)
@@ -1080,7 +1093,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                     foreach (var column in index.IncludedColumns.OrderBy(i => i))
                     {
                         d.LastSection.AddParagraph();
-                        d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                        d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                         d.LastSection.LastParagraph.AddText("\t\t" + column);
                         d.LastSection.LastParagraph.AddFormattedText(" (Included)\n", TextFormat.Italic);
                     }
@@ -1099,7 +1112,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             if (table.References.Count > 0)
             {
                 d.LastSection.AddParagraph();
-                d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(9));
+                d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(9));
                 d.LastSection.LastParagraph.AddFormattedText("References:", TextFormat.Bold);
 
                 WriteReferences(d, database, table);
@@ -1114,7 +1127,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             if (table.ReferencedBy.Count > 0)
             {
                 d.LastSection.AddParagraph();
-                d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(9));
+                d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(9));
                 d.LastSection.LastParagraph.AddFormattedText("Referenced by:", TextFormat.Bold);
 
                 WriteReferencedBy(d, database, table);
@@ -1131,13 +1144,13 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
 
             // write view
             d.LastSection.AddParagraph();
-            d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
+            d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
             d.LastSection.LastParagraph.AddBookmark($"{view.Schema}.{view.Name}");
             d.LastSection.LastParagraph.AddFormattedText(GetObjectTypeFriendlyName(ObjectType.View) + " ", TextFormat.Bold | TextFormat.Underline);
             d.LastSection.LastParagraph.AddFormattedText($"{view.Schema}.{view.Name}", TextFormat.Bold | TextFormat.Underline);
 
             d.LastSection.AddParagraph();
-            d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
+            d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
             d.LastSection.LastParagraph.AddText("\n");
 
             // write view description if populated
@@ -1148,7 +1161,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                 d.LastSection.LastParagraph.AddFormattedText("\t" + view.Description + "\n", TextFormat.Italic);
 
                 d.LastSection.AddParagraph();
-                d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(11));
+                d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(11));
                 d.LastSection.LastParagraph.AddText("\n");
             }
 
@@ -1174,8 +1187,8 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             d.LastSection.AddTable();
             d.LastSection.LastTable.Rows.LeftIndent = Unit.FromPoint(0.8);
             d.LastSection.LastTable.Borders.Width = Unit.FromPoint(0.5);
-            d.LastSection.LastTable.Borders.Color = new MigraDoc.DocumentObjectModel.Color(128, 128, 128);
-            d.LastSection.LastTable.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+            d.LastSection.LastTable.Borders.Color = new MigraDocCore.DocumentObjectModel.Color(128, 128, 128);
+            d.LastSection.LastTable.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
 
             var spacing = Unit.FromPoint(3);
 
@@ -1195,15 +1208,15 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
 
             row = d.LastSection.LastTable.AddRow();
             row.Format.Alignment = ParagraphAlignment.Center;
-            row.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+            row.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
             row.Format.Font.Bold = true;
             row.Cells[colColumn.Index].AddParagraph("Column");
             row.Cells[colDataType.Index].AddParagraph("Data Type");
             row.Cells[colNullable.Index].AddParagraph("Nullable");
             row.Shading.Color = Colors.LightGray;
 
-            var measure1 = new TextMeasurement(d.LastSection.LastTable.Format.Font);
-            var measure2 = new TextMeasurement(d.LastSection.LastTable.Rows[0].Format.Font);
+            var measure1 = new TextMeasurement(measureContext, d.LastSection.LastTable.Format.Font);
+            var measure2 = new TextMeasurement(measureContext, d.LastSection.LastTable.Rows[0].Format.Font);
 
             var colsWidth = measure2.MeasureString("Column").Width;
             var typeWidth = measure2.MeasureString("Data Type").Width;
@@ -1226,7 +1239,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                 if (!string.IsNullOrEmpty(column.Description))
                 {
                     row = d.LastSection.LastTable.AddRow();
-                    row.Shading.Color = new MigraDoc.DocumentObjectModel.Color(216, 239, 243);
+                    row.Shading.Color = new MigraDocCore.DocumentObjectModel.Color(216, 239, 243);
                     // Spans all three columns, which is the column count minus 1.
                     row.Cells[0].MergeRight = 2;
                     var p = row.Cells[0].AddParagraph();
@@ -1266,13 +1279,13 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             if (usedBy.Count > 0)
             {
                 d.LastSection.AddParagraph();
-                d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(9));
+                d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(9));
                 d.LastSection.LastParagraph.AddFormattedText("Used by:\n\n", TextFormat.Bold);
 
                 foreach (var dependency in usedBy.OrderBy(dep => dep.Type).ThenBy(dep => dep.Schema).ThenBy(dep => dep.ParentName).ThenBy(dep => dep.Name))
                 {
                     d.LastSection.AddParagraph();
-                    d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                    d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
 
                     // The comparison is against the display names, so Usage.Type must hold exactly
                     // the text GetObjectTypeFriendlyName returns.
@@ -1289,7 +1302,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                         )
                     {
                         var hyperlink = d.LastSection.LastParagraph.AddHyperlink($"{dependency.Schema}.{dependency.Name}");
-                        hyperlink.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                        hyperlink.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                         hyperlink.AddFormattedText($"\t" + dependency.Type + $" {dependency.Schema}.{dependency.Name}", TextFormat.Bold);
                     }
                     else if (dependency.Type == GetObjectTypeFriendlyName(ObjectType.Trigger))
@@ -1298,7 +1311,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                         // targets "Schema.Name". That matches the trigger bookmarks written by
                         // WriteTriggers.
                         var hyperlink = d.LastSection.LastParagraph.AddHyperlink($"{dependency.Schema}.{dependency.Name}");
-                        hyperlink.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                        hyperlink.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                         hyperlink.AddFormattedText($"\t" + dependency.Type + $" {dependency.Name}", TextFormat.Bold);
                     }
                     else
@@ -1313,7 +1326,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                         d.LastSection.LastParagraph.AddText(" on ");
 
                         var hyperlink = d.LastSection.LastParagraph.AddHyperlink($"{dependency.Schema}.{dependency.ParentName}");
-                        hyperlink.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                        hyperlink.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                         hyperlink.AddFormattedText($"{dependency.Schema}.{dependency.ParentName}", TextFormat.Bold);
                     }
 
@@ -1324,7 +1337,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                         foreach (var column in dependency.Columns.OrderBy(c => c))
                         {
                             d.LastSection.AddParagraph();
-                            d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                            d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                             d.LastSection.LastParagraph.AddText("\t\t" + column + "\n");
                         }
 
@@ -1344,13 +1357,13 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             if (uses.Count > 0)
             {
                 d.LastSection.AddParagraph();
-                d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(9));
+                d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(9));
                 d.LastSection.LastParagraph.AddFormattedText("Uses:\n\n", TextFormat.Bold);
 
                 foreach (var usage in uses.OrderBy(dep => dep.Type).ThenBy(dep => dep.Schema).ThenBy(dep => dep.ParentName).ThenBy(dep => dep.Name))
                 {
                     d.LastSection.AddParagraph();
-                    d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                    d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
 
                     if (usage.Type == GetObjectTypeFriendlyName(ObjectType.Table) ||
                         usage.Type == GetObjectTypeFriendlyName(ObjectType.View) ||
@@ -1365,7 +1378,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                         )
                     {
                         var hyperlink = d.LastSection.LastParagraph.AddHyperlink($"{usage.Schema}.{usage.Name}");
-                        hyperlink.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                        hyperlink.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                         hyperlink.AddFormattedText($"\t" + usage.Type + $" {usage.Schema}.{usage.Name}", TextFormat.Bold);
                     }
                     else
@@ -1380,7 +1393,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                         foreach (var column in usage.Columns.OrderBy(c => c))
                         {
                             d.LastSection.AddParagraph();
-                            d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                            d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                             d.LastSection.LastParagraph.AddText("\t\t" + column + "\n");
                         }
 
@@ -1400,7 +1413,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
 
             // write function
             d.LastSection.AddParagraph();
-            d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
+            d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
             d.LastSection.LastParagraph.AddBookmark($"{function.Schema}.{function.Name}");
             var desc = "";
             if (function.IsTableValued)
@@ -1423,7 +1436,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             d.LastSection.LastParagraph.AddFormattedText($"{function.Schema}.{function.Name}", TextFormat.Bold | TextFormat.Underline);
 
             d.LastSection.AddParagraph();
-            d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
+            d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
             d.LastSection.LastParagraph.AddText("\n");
 
             // write function description if populated
@@ -1434,7 +1447,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                 d.LastSection.LastParagraph.AddFormattedText("\t" + function.Description + "\n", TextFormat.Italic);
 
                 d.LastSection.AddParagraph();
-                d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(11));
+                d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(11));
                 d.LastSection.LastParagraph.AddText("\n");
             }
 
@@ -1485,8 +1498,8 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             d.LastSection.AddTable();
             d.LastSection.LastTable.Rows.LeftIndent = Unit.FromPoint(0.8);
             d.LastSection.LastTable.Borders.Width = Unit.FromPoint(0.5);
-            d.LastSection.LastTable.Borders.Color = new MigraDoc.DocumentObjectModel.Color(128, 128, 128);
-            d.LastSection.LastTable.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+            d.LastSection.LastTable.Borders.Color = new MigraDocCore.DocumentObjectModel.Color(128, 128, 128);
+            d.LastSection.LastTable.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
 
             var spacing = Unit.FromPoint(3);
 
@@ -1506,15 +1519,15 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
 
             row = d.LastSection.LastTable.AddRow();
             row.Format.Alignment = ParagraphAlignment.Center;
-            row.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+            row.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
             row.Format.Font.Bold = true;
             row.Cells[colParameter.Index].AddParagraph("Parameter");
             row.Cells[colDataType.Index].AddParagraph("Data Type");
             row.Cells[colDefault.Index].AddParagraph("Default");
             row.Shading.Color = Colors.LightGray;
 
-            var measure1 = new TextMeasurement(d.LastSection.LastTable.Format.Font);
-            var measure2 = new TextMeasurement(d.LastSection.LastTable.Rows[0].Format.Font);
+            var measure1 = new TextMeasurement(measureContext, d.LastSection.LastTable.Format.Font);
+            var measure2 = new TextMeasurement(measureContext, d.LastSection.LastTable.Rows[0].Format.Font);
 
             var paramWidth = measure2.MeasureString("Parameter").Width;
             var typeWidth = measure2.MeasureString("Data Type").Width;
@@ -1535,7 +1548,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                 if (!string.IsNullOrEmpty(param.Description))
                 {
                     row = d.LastSection.LastTable.AddRow();
-                    row.Shading.Color = new MigraDoc.DocumentObjectModel.Color(216, 239, 243);
+                    row.Shading.Color = new MigraDocCore.DocumentObjectModel.Color(216, 239, 243);
                     // Spans all three columns.
                     row.Cells[0].MergeRight = 2;
                     var p = row.Cells[0].AddParagraph();
@@ -1574,13 +1587,13 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
 
             // write procedure
             d.LastSection.AddParagraph();
-            d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
+            d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
             d.LastSection.LastParagraph.AddBookmark($"{proc.Schema}.{proc.Name}");
             d.LastSection.LastParagraph.AddFormattedText(GetObjectTypeFriendlyName(ObjectType.StoredProcedure) + " ", TextFormat.Bold | TextFormat.Underline);
             d.LastSection.LastParagraph.AddFormattedText($"{proc.Schema}.{proc.Name}", TextFormat.Bold | TextFormat.Underline);
 
             d.LastSection.AddParagraph();
-            d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
+            d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(10));
             d.LastSection.LastParagraph.AddText("\n");
 
             // write proc description if populated
@@ -1591,7 +1604,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                 d.LastSection.LastParagraph.AddFormattedText("\t" + proc.Description + "\n", TextFormat.Italic);
 
                 d.LastSection.AddParagraph();
-                d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(11));
+                d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(11));
                 d.LastSection.LastParagraph.AddText("\n");
             }
 
@@ -1627,8 +1640,8 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             d.LastSection.AddTable();
             d.LastSection.LastTable.Rows.LeftIndent = Unit.FromPoint(0.8);
             d.LastSection.LastTable.Borders.Width = Unit.FromPoint(0.5);
-            d.LastSection.LastTable.Borders.Color = new MigraDoc.DocumentObjectModel.Color(128, 128, 128);
-            d.LastSection.LastTable.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+            d.LastSection.LastTable.Borders.Color = new MigraDocCore.DocumentObjectModel.Color(128, 128, 128);
+            d.LastSection.LastTable.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
 
             var spacing = Unit.FromPoint(3);
 
@@ -1651,7 +1664,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
 
             row = d.LastSection.LastTable.AddRow();
             row.Format.Alignment = ParagraphAlignment.Center;
-            row.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+            row.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
             row.Format.Font.Bold = true;
             row.Cells[colParameter.Index].AddParagraph("Parameter");
             row.Cells[colDataType.Index].AddParagraph("Data Type");
@@ -1659,8 +1672,8 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             row.Cells[colIsOutput.Index].AddParagraph("Is Output");
             row.Shading.Color = Colors.LightGray;
 
-            var measure1 = new TextMeasurement(d.LastSection.LastTable.Format.Font);
-            var measure2 = new TextMeasurement(d.LastSection.LastTable.Rows[0].Format.Font);
+            var measure1 = new TextMeasurement(measureContext, d.LastSection.LastTable.Format.Font);
+            var measure2 = new TextMeasurement(measureContext, d.LastSection.LastTable.Rows[0].Format.Font);
 
             var paramWidth = measure2.MeasureString("Parameter").Width;
             var typeWidth = measure2.MeasureString("Data Type").Width;
@@ -1686,7 +1699,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                 if (!string.IsNullOrEmpty(param.Description))
                 {
                     row = d.LastSection.LastTable.AddRow();
-                    row.Shading.Color = new MigraDoc.DocumentObjectModel.Color(216, 239, 243);
+                    row.Shading.Color = new MigraDocCore.DocumentObjectModel.Color(216, 239, 243);
                     // Spans all four columns.
                     row.Cells[0].MergeRight = 3;
                     var p = row.Cells[0].AddParagraph();
@@ -1724,14 +1737,14 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
         private static void WriteSingleResult(Document d, Column column)
         {
             d.LastSection.AddParagraph();
-            d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(9));
+            d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(9));
             d.LastSection.LastParagraph.AddFormattedText("Result:\n\n", TextFormat.Bold);
 
             d.LastSection.AddTable();
             d.LastSection.LastTable.Rows.LeftIndent = Unit.FromPoint(0.8);
             d.LastSection.LastTable.Borders.Width = Unit.FromPoint(0.5);
-            d.LastSection.LastTable.Borders.Color = new MigraDoc.DocumentObjectModel.Color(128, 128, 128);
-            d.LastSection.LastTable.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+            d.LastSection.LastTable.Borders.Color = new MigraDocCore.DocumentObjectModel.Color(128, 128, 128);
+            d.LastSection.LastTable.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
 
             var spacing = Unit.FromPoint(3);
 
@@ -1749,14 +1762,14 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
 
             row = d.LastSection.LastTable.AddRow();
             row.Format.Alignment = ParagraphAlignment.Center;
-            row.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+            row.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
             row.Format.Font.Bold = true;
             row.Cells[colDataType.Index].AddParagraph("Data Type");
             row.Cells[colNullable.Index].AddParagraph("Nullable");
             row.Shading.Color = Colors.LightGray;
 
-            var measure1 = new TextMeasurement(d.LastSection.LastTable.Format.Font);
-            var measure2 = new TextMeasurement(d.LastSection.LastTable.Rows[0].Format.Font);
+            var measure1 = new TextMeasurement(measureContext, d.LastSection.LastTable.Format.Font);
+            var measure2 = new TextMeasurement(measureContext, d.LastSection.LastTable.Rows[0].Format.Font);
 
             var typeWidth = measure2.MeasureString("Data Type").Width;
 
@@ -1792,14 +1805,14 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                 var result = results.OrderBy(r => r.Position).First();
 
                 d.LastSection.AddParagraph();
-                d.LastSection.LastParagraph.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(9));
+                d.LastSection.LastParagraph.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(9));
                 d.LastSection.LastParagraph.AddFormattedText("Result:\n\n", TextFormat.Bold);
 
                 d.LastSection.AddTable();
                 d.LastSection.LastTable.Rows.LeftIndent = Unit.FromPoint(0.8);
                 d.LastSection.LastTable.Borders.Width = Unit.FromPoint(0.5);
-                d.LastSection.LastTable.Borders.Color = new MigraDoc.DocumentObjectModel.Color(128, 128, 128);
-                d.LastSection.LastTable.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                d.LastSection.LastTable.Borders.Color = new MigraDocCore.DocumentObjectModel.Color(128, 128, 128);
+                d.LastSection.LastTable.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
 
                 var spacing = Unit.FromPoint(3);
 
@@ -1819,15 +1832,15 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
 
                 row = d.LastSection.LastTable.AddRow();
                 row.Format.Alignment = ParagraphAlignment.Center;
-                row.Format.Font = new MigraDoc.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+                row.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
                 row.Format.Font.Bold = true;
                 row.Cells[colColumn.Index].AddParagraph("Column");
                 row.Cells[colDataType.Index].AddParagraph("Data Type");
                 row.Cells[colNullable.Index].AddParagraph("Nullable");
                 row.Shading.Color = Colors.LightGray;
 
-                var measure1 = new TextMeasurement(d.LastSection.LastTable.Format.Font);
-                var measure2 = new TextMeasurement(d.LastSection.LastTable.Rows[0].Format.Font);
+                var measure1 = new TextMeasurement(measureContext, d.LastSection.LastTable.Format.Font);
+                var measure2 = new TextMeasurement(measureContext, d.LastSection.LastTable.Rows[0].Format.Font);
 
                 var colsWidth = measure2.MeasureString("Column").Width;
                 var typeWidth = measure2.MeasureString("Data Type").Width;
@@ -1886,7 +1899,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             d.LastSection.AddParagraph(entryText);
 
             // Make the created outline entry tiny and white to hide it
-            d.LastSection.LastParagraph.Format.Font.Color = new MigraDoc.DocumentObjectModel.Color(255, 255, 255);
+            d.LastSection.LastParagraph.Format.Font.Color = new MigraDocCore.DocumentObjectModel.Color(255, 255, 255);
             d.LastSection.LastParagraph.Format.Font.Size = .0001;
             d.LastSection.LastParagraph.Format.OutlineLevel = level;
         }

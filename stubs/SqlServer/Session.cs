@@ -128,7 +128,7 @@ namespace SqlServerStandIn
             {
                 var first = r.Rows.Select(row => row[i]).FirstOrDefault(v => v != null);
                 var type = SqlType.Parse(r.Decl[i]) ?? SqlType.Parse(items?[i].Type) ?? SqlType.ForValue(first);
-                if (type.Id == 0xE7 && type.Size > 0 && r.Rows.Any(row => row[i] is string s && s.Length * 2 > type.Size)) type = SqlType.Str(-1);
+                if (type.IsText && type.Size > 0 && r.Rows.Any(row => row[i] is string s && type.Encoding.GetByteCount(s) > type.Size)) type = SqlType.Str(-1);
                 cols.Add(new Column { Name = items?[i].Name ?? r.Names[i], Type = type, Nullable = !r.NotNull[i] });
             }
             w.ColMetadata(cols);

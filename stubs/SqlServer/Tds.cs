@@ -11,13 +11,17 @@ namespace SqlServerStandIn
     /// </summary>
     public class SqlType
     {
-        public byte Id;          // INTN 0x26, BITN 0x68, DECIMALN 0x6A, FLTN 0x6D, DATETIMN 0x6F, NVARCHAR 0xE7
-        public int Size;         // bytes; -1 is nvarchar(max)
+        public byte Id;          // INTN 0x26, BITN 0x68, DECIMALN 0x6A, FLTN 0x6D, DATETIMN 0x6F, NVARCHAR 0xE7, NCHAR 0xEF, VARCHAR 0xA7, CHAR 0xAF
+        public int Size;         // bytes; -1 is (max)
         public byte Precision, Scale;
+
+        public bool IsText { get { return Id == 0xE7 || Id == 0xEF || Id == 0xA7 || Id == 0xAF; } }
+        public Encoding Encoding { get { return Id == 0xA7 || Id == 0xAF ? Encoding.Latin1 : Encoding.Unicode; } }
 
         static SqlType Int(int size) { return new SqlType { Id = 0x26, Size = size }; }
         public static SqlType Dec(int p, int s) { return new SqlType { Id = 0x6A, Size = 17, Precision = (byte)p, Scale = (byte)s }; }
         public static SqlType Str(int bytes) { return new SqlType { Id = 0xE7, Size = bytes > 8000 ? -1 : bytes }; }
+        static SqlType Text(byte id, int chars, int width) { return chars < 0 || chars * width > 8000 ? new SqlType { Id = id == 0xAF ? (byte)0xA7 : id == 0xEF ? (byte)0xE7 : id, Size = -1 } : new SqlType { Id = id, Size = chars * width }; }
 
         /// <summary>Maps a declared (SQLite or T-SQL) type name such as nvarchar(100) or decimal(10,2).</summary>
         public static SqlType Parse(string decl)
@@ -43,8 +47,10 @@ namespace SqlServerStandIn
                 case "text": case "ntext": case "xml": return Str(-1);
                 case "uniqueidentifier": return Str(72);
                 case "sql_variant": return Str(8000);
-                case "nvarchar": case "varchar": case "char": case "nchar":
-                    return !m.Groups[2].Success ? Str(2) : a < 0 ? Str(-1) : Str(a * 2);
+                case "nvarchar": return Text(0xE7, m.Groups[2].Success ? a : 1, 2);
+                case "nchar": return Text(0xEF, m.Groups[2].Success ? a : 1, 2);
+                case "varchar": return Text(0xA7, m.Groups[2].Success ? a : 1, 1);
+                case "char": return Text(0xAF, m.Groups[2].Success ? a : 1, 1);
             }
             return null;
         }
@@ -70,7 +76,7 @@ namespace SqlServerStandIn
             w.Write(Id);
             switch (Id)
             {
-                case 0xE7: w.Write((ushort)(Size < 0 ? 0xFFFF : Size)); w.Write(TdsWriter.Collation); break;
+                case 0xE7: case 0xEF: case 0xA7: case 0xAF: w.Write((ushort)(Size < 0 ? 0xFFFF : Size)); w.Write(TdsWriter.Collation); break;
                 case 0x6A: w.Write((byte)17); w.Write(Precision); w.Write(Scale); break;
                 default: w.Write((byte)Size); break;
             }
@@ -87,7 +93,7 @@ namespace SqlServerStandIn
             }
             if (v == null || v is DBNull)
             {
-                if (Id != 0xE7) w.Write((byte)0);
+                if (!IsText) w.Write((byte)0);
                 else if (Size < 0) w.Write(ulong.MaxValue);
                 else w.Write((ushort)0xFFFF);
                 return;
@@ -115,7 +121,7 @@ namespace SqlServerStandIn
                     w.Write((uint)Math.Round(t.TimeOfDay.TotalMilliseconds * 0.3));
                     break;
                 default:
-                    var bytes = Encoding.Unicode.GetBytes(v is double g ? g.ToString(CultureInfo.InvariantCulture) : Convert.ToString(v, CultureInfo.InvariantCulture));
+                    var bytes = Encoding.GetBytes(v is double g ? g.ToString(CultureInfo.InvariantCulture) : Convert.ToString(v, CultureInfo.InvariantCulture));
                     if (Size < 0)
                     {
                         w.Write((ulong)bytes.Length);

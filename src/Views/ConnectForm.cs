@@ -128,8 +128,8 @@ namespace SQLDataDictionary.Views
 
         private void AddField(Label label, string text, TextBox textBox, int row)
         {
+            label.AutoSize = true;
             label.Location = new Point(12, 15 + row * 29);
-            label.Size = new Size(80, 13);
             label.TabIndex = row * 2;
             label.Text = text;
             textBox.Location = new Point(98, 12 + row * 29);

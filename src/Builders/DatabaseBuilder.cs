@@ -437,7 +437,7 @@ namespace SQLDataDictionary.Builders
                 Columns = index.type == 5 ? new List<IndexColumn>() : objects.index_columns.FindByobject_idindex_id(tableID, index.index_id).Where(indexColumn => index.type == 6 || !indexColumn.is_included_column).OrderBy(indexColumn => indexColumn.key_ordinal).Select(indexColumn => new IndexColumn()
                 {
                     Name = objects.columns.FindByobject_idcolumn_id(tableID, indexColumn.column_id).name,
-                    Position = indexColumn.key_ordinal + 1,
+                    Position = indexColumn.key_ordinal,
                     IsDescending = indexColumn.is_descending_key
                 }).ToList(),
                 IncludedColumns = index.type == 5 || index.type == 6 ? new List<String>() : objects.index_columns.FindByobject_idindex_id(tableID, index.index_id).Where(indexColumn => indexColumn.is_included_column).OrderBy(indexColumn => indexColumn.index_column_id).Select(indexColumn => objects.columns.FindByobject_idcolumn_id(tableID, indexColumn.column_id).name).ToList(),

@@ -106,12 +106,13 @@ namespace SQLDataDictionary.Builders
 				// SQL Server adds extra parenthesis for some reason.
 				foreach (Objects.default_constraintsRow defaultConstraint in db.default_constraints)
 				{
-					// A definition such as ((0)) becomes 0. Only pairs that wrap both ends are
-					// stripped, so (1)+(2) loses its outer parentheses and ends up as 1)+(2.
+					// A definition such as ((0)) becomes 0. A pair is stripped only when the first
+					// parenthesis closes at the end, so ((1)+(2)) becomes (1)+(2).
 					if (defaultConstraint.definition.Length > 0 && defaultConstraint.definition.StartsWith("("))
 					{
 						var definition = defaultConstraint.definition;
-						while (definition.StartsWith("(") && definition.EndsWith(")"))
+						while (definition.StartsWith("(") && definition.EndsWith(")") &&
+							definition.Substring(1, definition.Length - 2).Aggregate(0, (depth, c) => depth < 0 ? depth : depth + (c == '(' ? 1 : c == ')' ? -1 : 0)) == 0)
 							definition = definition.Substring(1, definition.Length - 2);
 
 						defaultConstraint.definition = definition;
@@ -239,6 +240,7 @@ namespace SQLDataDictionary.Builders
 						(!string.IsNullOrEmpty(a.exclude.Schema) || !string.IsNullOrEmpty(a.exclude.Name)))
 					.Where(a => !needToRemoveIds.ContainsKey(a.a.dbObject.object_id))
 					.Select(a => a.a.dbObject)
+					.Distinct()
 					.ToList().ForEach(o => needToRemoveIds.Add(o.object_id, o));
 				}
 
@@ -557,6 +559,7 @@ WHERE
 		'SQL_SCALAR_FUNCTION', 
 		'CLR_SCALAR_FUNCTION',
 		'SQL_TABLE_VALUED_FUNCTION',
+		'SQL_INLINE_TABLE_VALUED_FUNCTION',
 		'CLR_TABLE_VALUED_FUNCTION',
 		'SQL_STORED_PROCEDURE', 
 		'CLR_STORED_PROCEDURE') AND
@@ -621,10 +624,10 @@ ORDER BY
 		}
 
 		/// <summary>
-		/// The token after the first is expected to be the PROCEDURE or FUNCTION keyword, as in
-		/// CREATE PROCEDURE. The name token is skipped, and then each parameter variable is paired
-		/// with the single token that follows its "=". A default of more than one token, such as
-		/// -1, keeps only its first token.
+		/// The token after the first (or after CREATE OR ALTER) is expected to be the PROCEDURE or
+		/// FUNCTION keyword, as in CREATE PROCEDURE. The name token is skipped, and then each
+		/// parameter variable is paired with the token that follows its "=", with its sign when
+		/// it is a signed number such as -1.
 		/// </summary>
 		private void ParseAndSetParameterDefaults(
 			Objects objects,
@@ -639,9 +642,14 @@ ORDER BY
 
 			var i = 0;
 			var first = lex[i++];
-			// If this token is not a keyword, k is null and the switch throws. The caller catches
-			// that and reports it as a parse failure.
+			// If this token is not a keyword, k is null and reading its Keyword throws. The caller
+			// catches that and reports it as a parse failure.
 			var k = lex[i++] as TSQLKeyword;
+			if (k.Keyword == TSQLKeywords.OR)
+			{
+				i++;
+				k = lex[i++] as TSQLKeyword;
+			}
 			switch (k.Keyword)
 			{
 				case TSQLKeywords.PROCEDURE:
@@ -661,6 +669,8 @@ ORDER BY
 							{
 								i++;
 								var defaultValue = lex[i].Text;
+								if (defaultValue == "-" || defaultValue == "+")
+									defaultValue += lex[++i].Text;
 								// This assumes the parameter row for this name exists. If it does
 								// not, the null result throws and the caller catches it.
 								objects.parameters.FindByobject_idname(objectId, parameterName).default_value = defaultValue;
@@ -686,6 +696,8 @@ ORDER BY
 							{
 								i++;
 								var defaultValue = lex[i].Text;
+								if (defaultValue == "-" || defaultValue == "+")
+									defaultValue += lex[++i].Text;
 								objects.parameters.FindByobject_idname(objectId, parameterName).default_value = defaultValue;
 							}
 							i++;

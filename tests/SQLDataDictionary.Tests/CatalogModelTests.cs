@@ -25,7 +25,7 @@ namespace SQLDataDictionary.Tests
         /// Loads the model as DictionaryWizard.LoadDatabaseUsingFormSettings does, with every
         /// option box checked except those named in off.
         /// </summary>
-        Database Load(DatabaseObject[] onlyObjects = null, List<string> statuses = null, params string[] off)
+        Database Load(DatabaseObject[] onlyObjects = null, List<string> statuses = null, DatabaseObject[] excludeObjects = null, params string[] off)
         {
             bool on(string option) => !off.Contains(option);
             var objectsBuilder = new ObjectsBuilder(new ObjectsBuilderSettings
@@ -39,7 +39,7 @@ namespace SQLDataDictionary.Tests
                 IncludeProcedures = true,
                 IncludeFunctions = true,
                 OnlyObjects = onlyObjects,
-                ExcludeObjects = null
+                ExcludeObjects = excludeObjects
             });
             if (statuses != null)
                 objectsBuilder.StatusUpdate += (s, e) => statuses.Add(e.Status);
@@ -123,6 +123,9 @@ namespace SQLDataDictionary.Tests
             Assert.Equal(new[] { "Name" }, name.Columns.Select(c => c.Name));
             Assert.Equal(new[] { "Price" }, name.IncludedColumns);
             Assert.Equal(0.25, name.Selectivity);
+            // Key positions are the key ordinals, from 1.
+            Assert.Equal(new[] { "OrderID 1", "LineNumber 2" },
+                Named(Named(tables, "OrderLines").Indexes, "PK_OrderLines").Columns.Select(c => c.Name + " " + c.Position));
             Assert.Equal("Finds orders by customer", Named(orders.Indexes, "IX_Orders_CustomerID").Description);
 
             var toCustomers = Assert.Single(orders.References);
@@ -189,7 +192,7 @@ namespace SQLDataDictionary.Tests
 
             var inline = Named(db.Functions, "CustomerOrders");
             Assert.True(inline.IsTableValued && inline.IsInlineTableValued);
-            Assert.Equal(new[] { "@CustomerID int", "@Status char(1)" }, inline.Parameters.Select(p => p.Name + " " + p.DataType));
+            Assert.Equal(new[] { "@CustomerID int =", "@Status char(1) ='N'" }, inline.Parameters.Select(p => p.Name + " " + p.DataType + " =" + p.DefaultValue));
             Assert.Equal(new[] { "OrderID int", "OrderDate datetime" }, Assert.Single(inline.Results).Columns.Select(c => c.Name + " " + c.DataType));
         }
 
@@ -220,9 +223,24 @@ namespace SQLDataDictionary.Tests
         }
 
         [Fact]
+        public void ExcludeObjects_DropsAnObjectThatTwoEntriesMatch()
+        {
+            var db = Load(null, null, new[]
+            {
+                new DatabaseObject { Schema = "Sales" },
+                new DatabaseObject { Schema = "Sales", Name = "Orders" }
+            });
+
+            Assert.Equal(new[] { "Customers", "Products" }, db.Tables.Select(t => t.Name));
+            Assert.Empty(db.Views);
+            Assert.Equal(new[] { "GetCustomerOrders" }, db.Procedures.Select(p => p.Name));
+            Assert.Equal(new[] { "OrderTotal" }, db.Functions.Select(f => f.Name));
+        }
+
+        [Fact]
         public void OptionsLeftOff_LeaveTheirPartsEmpty()
         {
-            var db = Load(null, null, "indexes", "triggers", "references", "usedBy", "rowCounts");
+            var db = Load(null, null, null, "indexes", "triggers", "references", "usedBy", "rowCounts");
 
             Assert.Equal(5, db.Tables.Count);
             Assert.All(db.Tables, t =>
@@ -238,7 +256,7 @@ namespace SQLDataDictionary.Tests
             Assert.Empty(Named(db.Procedures, "GetCustomerOrders").Uses);
 
             // The sub-options: selectivity, referenced-by and used columns each off on their own.
-            db = Load(null, null, "selectivity", "referencedBy", "usedColumns");
+            db = Load(null, null, null, "selectivity", "referencedBy", "usedColumns");
             var customers = Named(db.Tables, "Customers");
             Assert.NotEmpty(customers.Indexes);
             Assert.All(customers.Indexes, i => Assert.Null(i.Selectivity));
@@ -248,31 +266,32 @@ namespace SQLDataDictionary.Tests
             Assert.Empty(usage.Columns);
         }
     
-        [Fact]
-        public void DefinitionThatDoesNotParse_IsReportedAndTheRestGoesOn()
+        [Theory]
+        // SQL Server keeps a module's text as written, so CREATE OR ALTER reaches the parser.
+        [InlineData("CREATE OR ALTER PROCEDURE", 0, "'N'")]
+        // A module type the parser does not handle is reported, and the other modules are still read.
+        [InlineData("CREATE VIEW", 1, "")]
+        public void ModuleHeaders_AreParsedOrReportedAndTheRestGoesOn(string header, int failures, string statusDefault)
         {
-            // SQL Server keeps a module's text as written, so CREATE OR ALTER reaches the parser.
-            // The other modules are still read (here GetCustomerOrders, which the stand-in lists
-            // after Sales.AddOrder).
             using (var conn = new SqlConnection(fixture.ConnectionString))
             {
                 conn.Open();
                 var select = new SqlCommand("SELECT m.[definition] FROM sys.sql_modules m INNER JOIN sys.objects o ON o.[object_id] = m.[object_id] WHERE o.[name] = @name", conn);
-                select.Parameters.AddWithValue("@name", "AddOrder");
+                select.Parameters.AddWithValue("@name", "GetCustomerOrders");
                 var original = (string)select.ExecuteScalar();
                 var update = new SqlCommand("UPDATE sys.sql_modules SET [definition] = @definition WHERE [object_id] = (SELECT o.[object_id] FROM sys.objects o WHERE o.[name] = @name)", conn);
-                update.Parameters.AddWithValue("@name", "AddOrder");
-                update.Parameters.AddWithValue("@definition", original.Replace("CREATE PROCEDURE", "CREATE OR ALTER PROCEDURE"));
+                update.Parameters.AddWithValue("@name", "GetCustomerOrders");
+                update.Parameters.AddWithValue("@definition", original.Replace("CREATE PROCEDURE", header));
                 Assert.Equal(1, update.ExecuteNonQuery());
                 try
                 {
                     var statuses = new List<string>();
                     var db = Load(null, statuses);
 
-                    Assert.Contains("Failed to parse parameter default values for [Sales].[AddOrder]", statuses);
-                    Assert.Single(statuses, s => s.StartsWith("Failed"));
-                    Assert.Equal("'N'", Named(Named(db.Procedures, "GetCustomerOrders").Parameters, "@Status").DefaultValue);
-                    Assert.Equal(new[] { "@CustomerID", "@OrderID" }, Named(db.Procedures, "AddOrder").Parameters.Select(p => p.Name));
+                    Assert.Equal(failures, statuses.Count(s => s == "Failed to parse parameter default values for [dbo].[GetCustomerOrders]"));
+                    Assert.Equal(failures, statuses.Count(s => s.StartsWith("Failed")));
+                    Assert.Equal(statusDefault, Named(Named(db.Procedures, "GetCustomerOrders").Parameters, "@Status").DefaultValue);
+                    Assert.Equal("'N'", Named(Named(db.Functions, "CustomerOrders").Parameters, "@Status").DefaultValue);
                 }
                 finally
                 {

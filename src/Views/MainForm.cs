@@ -105,6 +105,7 @@ namespace SQLDataDictionary.Views
                   
                 
             }
+            connectForm.Dispose();
 
         }
 
@@ -162,7 +163,10 @@ namespace SQLDataDictionary.Views
 
         private void aboutToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            new AboutForm().ShowDialog(this);
+            using (var aboutForm = new AboutForm())
+            {
+                aboutForm.ShowDialog(this);
+            }
         }
 
         /// <summary>

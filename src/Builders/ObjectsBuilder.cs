@@ -190,9 +190,9 @@ namespace SQLDataDictionary.Builders
 
 				OnStatusUpdate("Reading parameter definitions");
 
-				var paramtersAdapter = new parametersTableAdapter();
-				paramtersAdapter.Connection = conn;
-				paramtersAdapter
+				var parametersAdapter = new parametersTableAdapter();
+				parametersAdapter.Connection = conn;
+				parametersAdapter
 					.Fill(db.parameters);
 
 				// Build a set of IDs to filter out
@@ -228,12 +228,12 @@ namespace SQLDataDictionary.Builders
 				if (settings.ExcludeObjects != null)
 				{
 					// Figure out which objects to remove
-					var agg = from dbObject in db.objects.Cast<Objects.objectsRow>()
+					var objectsWithSchemas = from dbObject in db.objects.Cast<Objects.objectsRow>()
 							join schema in db.schemas.Cast<Objects.schemasRow>() on dbObject.schema_id equals schema.schema_id
 							select new { dbObject, schema };
 
-					(from a in agg
-					from exclude in settings.ExcludeObjects.Cast<DatabaseObject>()
+					(from a in objectsWithSchemas
+					from exclude in settings.ExcludeObjects
 					select new { a, exclude })
 					.Where(a => (a.a.schema.name == a.exclude.Schema || string.IsNullOrEmpty(a.exclude.Schema)) &&
 						(a.a.dbObject.name == a.exclude.Name || string.IsNullOrEmpty(a.exclude.Name)) &&
@@ -478,7 +478,7 @@ namespace SQLDataDictionary.Builders
 
 					// Update all_density for each index, selects distinct rows for each column
 
-					var sqlkis = from schema in db.schemas.Cast<Objects.schemasRow>()
+					var tableIndexes = from schema in db.schemas.Cast<Objects.schemasRow>()
 								 join table in db.tables.Cast<Objects.tablesRow>() on schema.schema_id equals table.schema_id
 								 join index in db.indexes.Cast<Objects.indexesRow>()
 									on table.object_id equals index.object_id
@@ -486,7 +486,7 @@ namespace SQLDataDictionary.Builders
 
 					// Index types 0, 3, 5 and 6 are skipped, and so are empty tables. An empty
 					// table would make COUNT(*) zero and the 1.0 / COUNT(*) division fail.
-					sqlkis.Where(a => a.index.type != 0 &&
+					tableIndexes.Where(a => a.index.type != 0 &&
 						a.index.type != 3 &&
 						a.index.type != 5 &&
 						a.index.type != 6 &&
@@ -495,13 +495,13 @@ namespace SQLDataDictionary.Builders
 					.Select(a => new { schema_name = a.schema.name, table_name = a.table.name, index = a.index })
 					.ToList().ForEach(index =>
 					{
-						var sqlici = from indexColumn in db.index_columns.FindByobject_idindex_id(index.index.object_id, index.index.index_id).Cast<Objects.index_columnsRow>()
+						var keyColumns = from indexColumn in db.index_columns.FindByobject_idindex_id(index.index.object_id, index.index.index_id).Cast<Objects.index_columnsRow>()
 									 join column in db.columns.FindByobject_id(index.index.object_id).Cast<Objects.columnsRow>()
 									   on new { indexColumn.object_id, indexColumn.column_id } equals new { column.object_id, column.column_id }
 									 where !indexColumn.is_included_column
 									 select new { indexColumn, column };
 
-						List<string> columns = sqlici.OrderBy(a => a.indexColumn.key_ordinal)
+						List<string> columns = keyColumns.OrderBy(a => a.indexColumn.key_ordinal)
 										.Select(a => a.column.name).ToList();
 
 						if (columns.Count > 0)
@@ -640,8 +640,7 @@ ORDER BY
 				.Where(t => !(t is TSQLComment))
 				.ToList();
 
-			var i = 0;
-			var first = lex[i++];
+			var i = 1;
 			// If this token is not a keyword, k is null and reading its Keyword throws. The caller
 			// catches that and reports it as a parse failure.
 			var k = lex[i++] as TSQLKeyword;
@@ -665,7 +664,7 @@ ORDER BY
 							{
 								parameterName = lex[i].Text;
 							}
-							else if (lex[i] is TSQLOperator && (lex[i] as TSQLOperator).Text == "=")
+							else if (lex[i] is TSQLOperator && lex[i].Text == "=")
 							{
 								i++;
 								var defaultValue = lex[i].Text;
@@ -692,7 +691,7 @@ ORDER BY
 							{
 								parameterName = lex[i].Text;
 							}
-							else if (lex[i] is TSQLOperator && (lex[i] as TSQLOperator).Text == "=")
+							else if (lex[i] is TSQLOperator && lex[i].Text == "=")
 							{
 								i++;
 								var defaultValue = lex[i].Text;

@@ -191,7 +191,7 @@ namespace SQLDataDictionary.Builders
                 Schema = d.Key.name,
                 ParentName = GetObjectName(objects.objects.FindByobject_id(d.Key.parent_object_id)),
                 Type = GetObjectTypeFriendlyName(d.Key.type.ParseAsObjectType()),
-                Columns = settings.IncludeUsedColumns ? d.Where(c => c.dependency.referenced_minor_id != 0).Select(c => objects.columns.FindByobject_idcolumn_id(c.dependency.referenced_major_id, c.dependency.referenced_minor_id).name).Distinct().Select(c => c).OrderBy(c => c).ToList() : new List<String>()
+                Columns = settings.IncludeUsedColumns ? d.Where(c => c.dependency.referenced_minor_id != 0).Select(c => objects.columns.FindByobject_idcolumn_id(c.dependency.referenced_major_id, c.dependency.referenced_minor_id).name).Distinct().OrderBy(c => c).ToList() : new List<String>()
             }).OrderBy(d => d.Type).ThenBy(d => d.Schema).ThenBy(d => d.Name).ToList();
         }
 
@@ -212,7 +212,7 @@ namespace SQLDataDictionary.Builders
                 Schema = d.Key.name,
                 ParentName = GetObjectName(objects.objects.FindByobject_id(d.Key.parent_object_id)),
                 Type = GetObjectTypeFriendlyName(d.Key.type.ParseAsObjectType()),
-                Columns = settings.IncludeUsedColumns ? d.Where(c => c.dependency.referenced_minor_id != 0).Select(c => objects.columns.FindByobject_idcolumn_id(c.dependency.referenced_major_id, c.dependency.referenced_minor_id).name).Distinct().Select(c => c).OrderBy(c => c).ToList() : new List<String>()
+                Columns = settings.IncludeUsedColumns ? d.Where(c => c.dependency.referenced_minor_id != 0).Select(c => objects.columns.FindByobject_idcolumn_id(c.dependency.referenced_major_id, c.dependency.referenced_minor_id).name).Distinct().OrderBy(c => c).ToList() : new List<String>()
             }).OrderBy(d => d.Type).ThenBy(d => d.Schema).ThenBy(d => d.Name).ToList();
         }
 
@@ -610,7 +610,7 @@ namespace SQLDataDictionary.Builders
                 Schema = d.Key.name,
                 ParentName = GetObjectName(objects.objects.FindByobject_id(d.Key.parent_object_id)),
                 Type = GetObjectTypeFriendlyName(d.Key.type.ParseAsObjectType()),
-                Columns = settings.IncludeUsedColumns ? d.Where(c => c.dependency.referenced_minor_id != 0).Select(c => objects.columns.FindByobject_idcolumn_id(c.dependency.referenced_major_id, c.dependency.referenced_minor_id).name).Distinct().Select(c => c).OrderBy(c => c).ToList() : new List<String>()
+                Columns = settings.IncludeUsedColumns ? d.Where(c => c.dependency.referenced_minor_id != 0).Select(c => objects.columns.FindByobject_idcolumn_id(c.dependency.referenced_major_id, c.dependency.referenced_minor_id).name).Distinct().OrderBy(c => c).ToList() : new List<String>()
             }).OrderBy(d => d.Type).ThenBy(d => d.Schema).ThenBy(d => d.Name).ToList();
         }
 

@@ -163,12 +163,12 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             // Restarting at 1 makes the TOC pages i, ii, ... and not continue from the cover page.
             d.LastSection.PageSetup.StartingNumber = 1;
 
-            var footer1 = d.LastSection.Footers.Primary.AddParagraph();
-            footer1.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
-            footer1.Format.Font.Bold = true;
-            footer1.Format.Alignment = ParagraphAlignment.Center;
+            var tocFooter = d.LastSection.Footers.Primary.AddParagraph();
+            tocFooter.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+            tocFooter.Format.Font.Bold = true;
+            tocFooter.Format.Alignment = ParagraphAlignment.Center;
             // The ROMAN format renders the page number as an upper-case roman numeral.
-            footer1.AddPageField().Format = "ROMAN";
+            tocFooter.AddPageField().Format = "ROMAN";
 
             // write contents of database
             WriteTablesToTOC(d, database.Tables);
@@ -196,14 +196,14 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             // pages field counts just this section.
             d.LastSection.PageSetup.StartingNumber = 1;
 
-            var footer2 = d.LastSection.Footers.Primary.AddParagraph();
-            footer2.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
-            footer2.Format.Font.Bold = true;
-            footer2.Format.Alignment = ParagraphAlignment.Center;
-            footer2.AddText("Page ");
-            footer2.AddPageField();
-            footer2.AddText(" of ");
-            footer2.AddSectionPagesField();
+            var bodyFooter = d.LastSection.Footers.Primary.AddParagraph();
+            bodyFooter.Format.Font = new MigraDocCore.DocumentObjectModel.Font("Verdana", Unit.FromPoint(8));
+            bodyFooter.Format.Font.Bold = true;
+            bodyFooter.Format.Alignment = ParagraphAlignment.Center;
+            bodyFooter.AddText("Page ");
+            bodyFooter.AddPageField();
+            bodyFooter.AddText(" of ");
+            bodyFooter.AddSectionPagesField();
 
             // write tables
             if (database.Tables.Count > 0)
@@ -905,13 +905,13 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
 
             // Body text is measured with the table font. Header labels are measured with the
             // header row's bold font, so that each column is at least as wide as its label.
-            var measure1 = new TextMeasurement(measureContext, d.LastSection.LastTable.Format.Font);
-            var measure2 = new TextMeasurement(measureContext, d.LastSection.LastTable.Rows[0].Format.Font);
+            var bodyMeasure = new TextMeasurement(measureContext, d.LastSection.LastTable.Format.Font);
+            var headerMeasure = new TextMeasurement(measureContext, d.LastSection.LastTable.Rows[0].Format.Font);
 
-            var keysWidth = measure2.MeasureString("PK").Width;
-            var colsWidth = measure2.MeasureString("Column").Width;
-            var typeWidth = measure2.MeasureString("Data Type").Width;
-            var defaultWidth = measure2.MeasureString("Default").Width;
+            var keysWidth = headerMeasure.MeasureString("PK").Width;
+            var colsWidth = headerMeasure.MeasureString("Column").Width;
+            var typeWidth = headerMeasure.MeasureString("Data Type").Width;
+            var defaultWidth = headerMeasure.MeasureString("Default").Width;
 
             foreach (var column in table.Columns.OrderBy(c => c.Position))
             {
@@ -944,13 +944,13 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                     row.Cells[colKeys.Index].AddParagraph(keys);
                 }
                 // Rows without keys measure as an empty string, so they never widen the column.
-                keysWidth = Math.Max(keysWidth, measure1.MeasureString(keys).Width);
+                keysWidth = Math.Max(keysWidth, bodyMeasure.MeasureString(keys).Width);
 
                 row.Cells[colColumn.Index].AddParagraph(column.Name);
-                colsWidth = Math.Max(colsWidth, measure1.MeasureString(column.Name).Width);
+                colsWidth = Math.Max(colsWidth, bodyMeasure.MeasureString(column.Name).Width);
 
                 row.Cells[colDataType.Index].AddParagraph(column.DataType);
-                typeWidth = Math.Max(typeWidth, measure1.MeasureString(column.DataType).Width);
+                typeWidth = Math.Max(typeWidth, bodyMeasure.MeasureString(column.DataType).Width);
 
                 if (column.IsIdentity)
                 {
@@ -963,7 +963,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                 }
 
                 row.Cells[colDefault.Index].AddParagraph(column.DefaultValue);
-                defaultWidth = Math.Max(defaultWidth, measure1.MeasureString(column.DefaultValue).Width);
+                defaultWidth = Math.Max(defaultWidth, bodyMeasure.MeasureString(column.DefaultValue).Width);
 
                 if (!string.IsNullOrEmpty(column.Description))
                 {
@@ -983,26 +983,26 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             colColumn.Width = colsWidth + 2 * spacing + 1;
             colKeys.Width = keysWidth + 2 * spacing + 1;
             colDataType.Width = typeWidth + 2 * spacing + 1;
-            colIdentity.Width = measure2.MeasureString("Identity").Width + 2 * spacing + 1;
-            colNullable.Width = measure2.MeasureString("Nullable").Width + 2 * spacing + 1;
+            colIdentity.Width = headerMeasure.MeasureString("Identity").Width + 2 * spacing + 1;
+            colNullable.Width = headerMeasure.MeasureString("Nullable").Width + 2 * spacing + 1;
             colDefault.Width = defaultWidth + 2 * spacing + 1;
 
             // The name column gets whatever width the other columns leave inside the margins. For
             // example, 540 pt minus 1.6 pt of indent minus the other five widths. A longer name is
             // then clamped to that width and wraps.
-            var remaining = (float)d.LastSection.PageSetup.PageWidth - (float)d.LastSection.PageSetup.LeftMargin - (float)d.LastSection.PageSetup.RightMargin - (float)colKeys.Width - (float)colDataType.Width - (float)colIdentity.Width - (float)colNullable.Width - (float)colDefault.Width - (float)(2 * d.LastSection.LastTable.Rows.LeftIndent);
+            var remaining = d.LastSection.PageSetup.PageWidth - d.LastSection.PageSetup.LeftMargin - d.LastSection.PageSetup.RightMargin - colKeys.Width - colDataType.Width - colIdentity.Width - colNullable.Width - colDefault.Width - 2 * d.LastSection.LastTable.Rows.LeftIndent;
             if ((double)colColumn.Width > remaining)
             {
-                colColumn.Width = (Unit)remaining;
+                colColumn.Width = remaining;
             }
             else
             {
                 // A narrow table is padded out to 400 pt in total by widening the name column
                 // alone.
                 int minWidth = 400;
-                if (((float)colColumn.Width + (float)colKeys.Width + (float)colDataType.Width + (float)colIdentity.Width + (float)colNullable.Width + (float)colDefault.Width) < minWidth)
+                if ((colColumn.Width + colKeys.Width + colDataType.Width + colIdentity.Width + colNullable.Width + colDefault.Width) < minWidth)
                 {
-                    colColumn.Width = (Unit)(minWidth - (float)colKeys.Width - (float)colDataType.Width - (float)colIdentity.Width - (float)colNullable.Width - (float)colDefault.Width);
+                    colColumn.Width = minWidth - colKeys.Width - colDataType.Width - colIdentity.Width - colNullable.Width - colDefault.Width;
                 }
             }
 
@@ -1215,21 +1215,21 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             row.Cells[colNullable.Index].AddParagraph("Nullable");
             row.Shading.Color = Colors.LightGray;
 
-            var measure1 = new TextMeasurement(measureContext, d.LastSection.LastTable.Format.Font);
-            var measure2 = new TextMeasurement(measureContext, d.LastSection.LastTable.Rows[0].Format.Font);
+            var bodyMeasure = new TextMeasurement(measureContext, d.LastSection.LastTable.Format.Font);
+            var headerMeasure = new TextMeasurement(measureContext, d.LastSection.LastTable.Rows[0].Format.Font);
 
-            var colsWidth = measure2.MeasureString("Column").Width;
-            var typeWidth = measure2.MeasureString("Data Type").Width;
+            var colsWidth = headerMeasure.MeasureString("Column").Width;
+            var typeWidth = headerMeasure.MeasureString("Data Type").Width;
 
             foreach (var column in view.Columns.OrderBy(c => c.Position))
             {
                 row = d.LastSection.LastTable.AddRow();
 
                 row.Cells[colColumn.Index].AddParagraph(column.Name);
-                colsWidth = Math.Max(colsWidth, measure1.MeasureString(column.Name).Width);
+                colsWidth = Math.Max(colsWidth, bodyMeasure.MeasureString(column.Name).Width);
 
                 row.Cells[colDataType.Index].AddParagraph(column.DataType);
-                typeWidth = Math.Max(typeWidth, measure1.MeasureString(column.DataType).Width);
+                typeWidth = Math.Max(typeWidth, bodyMeasure.MeasureString(column.DataType).Width);
 
                 if (column.IsNullable)
                 {
@@ -1250,19 +1250,19 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
 
             colColumn.Width = colsWidth + 2 * spacing + 1;
             colDataType.Width = typeWidth + 2 * spacing + 1;
-            colNullable.Width = measure2.MeasureString("Nullable").Width + 2 * spacing + 1;
+            colNullable.Width = headerMeasure.MeasureString("Nullable").Width + 2 * spacing + 1;
 
-            var remaining = (float)d.LastSection.PageSetup.PageWidth - (float)d.LastSection.PageSetup.LeftMargin - (float)d.LastSection.PageSetup.RightMargin - (float)colDataType.Width - (float)colNullable.Width - (float)(2 * d.LastSection.LastTable.Rows.LeftIndent);
+            var remaining = d.LastSection.PageSetup.PageWidth - d.LastSection.PageSetup.LeftMargin - d.LastSection.PageSetup.RightMargin - colDataType.Width - colNullable.Width - 2 * d.LastSection.LastTable.Rows.LeftIndent;
             if ((double)colColumn.Width > remaining)
             {
-                colColumn.Width = (Unit)remaining;
+                colColumn.Width = remaining;
             }
             else
             {
                 int minWidth = 300;
-                if (((float)colColumn.Width + (float)colDataType.Width + (float)colNullable.Width) < minWidth)
+                if ((colColumn.Width + colDataType.Width + colNullable.Width) < minWidth)
                 {
-                    colColumn.Width = (Unit)(minWidth - (float)colDataType.Width - (float)colNullable.Width);
+                    colColumn.Width = minWidth - colDataType.Width - colNullable.Width;
                 }
             }
 
@@ -1526,24 +1526,24 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             row.Cells[colDefault.Index].AddParagraph("Default");
             row.Shading.Color = Colors.LightGray;
 
-            var measure1 = new TextMeasurement(measureContext, d.LastSection.LastTable.Format.Font);
-            var measure2 = new TextMeasurement(measureContext, d.LastSection.LastTable.Rows[0].Format.Font);
+            var bodyMeasure = new TextMeasurement(measureContext, d.LastSection.LastTable.Format.Font);
+            var headerMeasure = new TextMeasurement(measureContext, d.LastSection.LastTable.Rows[0].Format.Font);
 
-            var paramWidth = measure2.MeasureString("Parameter").Width;
-            var typeWidth = measure2.MeasureString("Data Type").Width;
-            var defaultWidth = measure2.MeasureString("Default").Width;
+            var paramWidth = headerMeasure.MeasureString("Parameter").Width;
+            var typeWidth = headerMeasure.MeasureString("Data Type").Width;
+            var defaultWidth = headerMeasure.MeasureString("Default").Width;
 
             foreach (var param in function.Parameters.OrderBy(param => param.Position))
             {
                 row = d.LastSection.LastTable.AddRow();
                 row.Cells[colParameter.Index].AddParagraph(param.Name);
-                paramWidth = Math.Max(paramWidth, measure1.MeasureString(param.Name).Width);
+                paramWidth = Math.Max(paramWidth, bodyMeasure.MeasureString(param.Name).Width);
 
                 row.Cells[colDataType.Index].AddParagraph(param.DataType);
-                typeWidth = Math.Max(typeWidth, measure1.MeasureString(param.DataType).Width);
+                typeWidth = Math.Max(typeWidth, bodyMeasure.MeasureString(param.DataType).Width);
 
                 row.Cells[colDefault.Index].AddParagraph(param.DefaultValue);
-                defaultWidth = Math.Max(defaultWidth, measure1.MeasureString(param.DefaultValue).Width);
+                defaultWidth = Math.Max(defaultWidth, bodyMeasure.MeasureString(param.DefaultValue).Width);
 
                 if (!string.IsNullOrEmpty(param.Description))
                 {
@@ -1561,17 +1561,17 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             colDataType.Width = typeWidth + 2 * spacing + 1;
             colDefault.Width = defaultWidth + 2 * spacing + 1;
 
-            var remaining = (float)d.LastSection.PageSetup.PageWidth - (float)d.LastSection.PageSetup.LeftMargin - (float)d.LastSection.PageSetup.RightMargin - (float)colDataType.Width - (float)colDefault.Width - (float)(2 * d.LastSection.LastTable.Rows.LeftIndent);
+            var remaining = d.LastSection.PageSetup.PageWidth - d.LastSection.PageSetup.LeftMargin - d.LastSection.PageSetup.RightMargin - colDataType.Width - colDefault.Width - 2 * d.LastSection.LastTable.Rows.LeftIndent;
             if ((double)colParameter.Width > remaining)
             {
-                colParameter.Width = (Unit)remaining;
+                colParameter.Width = remaining;
             }
             else
             {
                 int minWidth = 300;
-                if (((float)colParameter.Width + (float)colDataType.Width + (float)colDefault.Width) < minWidth)
+                if ((colParameter.Width + colDataType.Width + colDefault.Width) < minWidth)
                 {
-                    colParameter.Width = (Unit)(minWidth - (float)colDataType.Width - (float)colDefault.Width);
+                    colParameter.Width = minWidth - colDataType.Width - colDefault.Width;
                 }
             }
 
@@ -1672,21 +1672,21 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             row.Cells[colIsOutput.Index].AddParagraph("Is Output");
             row.Shading.Color = Colors.LightGray;
 
-            var measure1 = new TextMeasurement(measureContext, d.LastSection.LastTable.Format.Font);
-            var measure2 = new TextMeasurement(measureContext, d.LastSection.LastTable.Rows[0].Format.Font);
+            var bodyMeasure = new TextMeasurement(measureContext, d.LastSection.LastTable.Format.Font);
+            var headerMeasure = new TextMeasurement(measureContext, d.LastSection.LastTable.Rows[0].Format.Font);
 
-            var paramWidth = measure2.MeasureString("Parameter").Width;
-            var typeWidth = measure2.MeasureString("Data Type").Width;
-            var defaultWidth = measure2.MeasureString("Default").Width;
+            var paramWidth = headerMeasure.MeasureString("Parameter").Width;
+            var typeWidth = headerMeasure.MeasureString("Data Type").Width;
+            var defaultWidth = headerMeasure.MeasureString("Default").Width;
 
             foreach (var param in proc.Parameters.OrderBy(param => param.Position))
             {
                 row = d.LastSection.LastTable.AddRow();
                 row.Cells[colParameter.Index].AddParagraph(param.Name);
-                paramWidth = Math.Max(paramWidth, measure1.MeasureString(param.Name).Width);
+                paramWidth = Math.Max(paramWidth, bodyMeasure.MeasureString(param.Name).Width);
 
                 row.Cells[colDataType.Index].AddParagraph(param.DataType);
-                typeWidth = Math.Max(typeWidth, measure1.MeasureString(param.DataType).Width);
+                typeWidth = Math.Max(typeWidth, bodyMeasure.MeasureString(param.DataType).Width);
 
                 if (param.IsOutput)
                 {
@@ -1694,7 +1694,7 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                 }
 
                 row.Cells[colDefault.Index].AddParagraph(param.DefaultValue);
-                defaultWidth = Math.Max(defaultWidth, measure1.MeasureString(param.DefaultValue).Width);
+                defaultWidth = Math.Max(defaultWidth, bodyMeasure.MeasureString(param.DefaultValue).Width);
 
                 if (!string.IsNullOrEmpty(param.Description))
                 {
@@ -1711,19 +1711,19 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             colParameter.Width = paramWidth + 2 * spacing + 1;
             colDataType.Width = typeWidth + 2 * spacing + 1;
             colDefault.Width = defaultWidth + 2 * spacing + 1;
-            colIsOutput.Width = measure2.MeasureString("Is Output").Width + 2 * spacing + 1;
+            colIsOutput.Width = headerMeasure.MeasureString("Is Output").Width + 2 * spacing + 1;
 
-            var remaining = (float)d.LastSection.PageSetup.PageWidth - (float)d.LastSection.PageSetup.LeftMargin - (float)d.LastSection.PageSetup.RightMargin - (float)colDataType.Width - (float)colDefault.Width - (float)colIsOutput.Width - (float)(2 * d.LastSection.LastTable.Rows.LeftIndent);
+            var remaining = d.LastSection.PageSetup.PageWidth - d.LastSection.PageSetup.LeftMargin - d.LastSection.PageSetup.RightMargin - colDataType.Width - colDefault.Width - colIsOutput.Width - 2 * d.LastSection.LastTable.Rows.LeftIndent;
             if ((double)colParameter.Width > remaining)
             {
-                colParameter.Width = (Unit)remaining;
+                colParameter.Width = remaining;
             }
             else
             {
                 int minWidth = 300;
-                if (((float)colParameter.Width + (float)colDataType.Width + (float)colDefault.Width + (float)colIsOutput.Width) < minWidth)
+                if ((colParameter.Width + colDataType.Width + colDefault.Width + colIsOutput.Width) < minWidth)
                 {
-                    colParameter.Width = (Unit)(minWidth - (float)colDataType.Width - (float)colDefault.Width - (float)colIsOutput.Width);
+                    colParameter.Width = minWidth - colDataType.Width - colDefault.Width - colIsOutput.Width;
                 }
             }
 
@@ -1768,14 +1768,14 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             row.Cells[colNullable.Index].AddParagraph("Nullable");
             row.Shading.Color = Colors.LightGray;
 
-            var measure1 = new TextMeasurement(measureContext, d.LastSection.LastTable.Format.Font);
-            var measure2 = new TextMeasurement(measureContext, d.LastSection.LastTable.Rows[0].Format.Font);
+            var bodyMeasure = new TextMeasurement(measureContext, d.LastSection.LastTable.Format.Font);
+            var headerMeasure = new TextMeasurement(measureContext, d.LastSection.LastTable.Rows[0].Format.Font);
 
-            var typeWidth = measure2.MeasureString("Data Type").Width;
+            var typeWidth = headerMeasure.MeasureString("Data Type").Width;
 
             row = d.LastSection.LastTable.AddRow();
             row.Cells[colDataType.Index].AddParagraph(column.DataType);
-            typeWidth = Math.Max(typeWidth, measure1.MeasureString(column.DataType).Width);
+            typeWidth = Math.Max(typeWidth, bodyMeasure.MeasureString(column.DataType).Width);
 
             if (column.IsNullable)
             {
@@ -1783,12 +1783,12 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
             }
 
             colDataType.Width = typeWidth + 2 * spacing + 1;
-            colNullable.Width = measure2.MeasureString("Nullable").Width + 2 * spacing + 1;
+            colNullable.Width = headerMeasure.MeasureString("Nullable").Width + 2 * spacing + 1;
 
             int minWidth = 100;
-            if (((float)colDataType.Width + (float)colNullable.Width) < minWidth)
+            if ((colDataType.Width + colNullable.Width) < minWidth)
             {
-                colDataType.Width = (Unit)(minWidth - (float)colNullable.Width);
+                colDataType.Width = minWidth - colNullable.Width;
             }
 
             d.LastSection.AddParagraph();
@@ -1839,11 +1839,11 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                 row.Cells[colNullable.Index].AddParagraph("Nullable");
                 row.Shading.Color = Colors.LightGray;
 
-                var measure1 = new TextMeasurement(measureContext, d.LastSection.LastTable.Format.Font);
-                var measure2 = new TextMeasurement(measureContext, d.LastSection.LastTable.Rows[0].Format.Font);
+                var bodyMeasure = new TextMeasurement(measureContext, d.LastSection.LastTable.Format.Font);
+                var headerMeasure = new TextMeasurement(measureContext, d.LastSection.LastTable.Rows[0].Format.Font);
 
-                var colsWidth = measure2.MeasureString("Column").Width;
-                var typeWidth = measure2.MeasureString("Data Type").Width;
+                var colsWidth = headerMeasure.MeasureString("Column").Width;
+                var typeWidth = headerMeasure.MeasureString("Data Type").Width;
 
                 foreach (var column in result.Columns.OrderBy(c => c.Position))
                 {
@@ -1856,10 +1856,10 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
                         name = "(No column name)";
                     }
                     row.Cells[colColumn.Index].AddParagraph(name);
-                    colsWidth = Math.Max(colsWidth, measure1.MeasureString(name).Width);
+                    colsWidth = Math.Max(colsWidth, bodyMeasure.MeasureString(name).Width);
 
                     row.Cells[colDataType.Index].AddParagraph(column.DataType);
-                    typeWidth = Math.Max(typeWidth, measure1.MeasureString(column.DataType).Width);
+                    typeWidth = Math.Max(typeWidth, bodyMeasure.MeasureString(column.DataType).Width);
 
                     if (column.IsNullable)
                     {
@@ -1869,19 +1869,19 @@ namespace SQLDataDictionary.DictionaryWriters.PDF
 
                 colColumn.Width = colsWidth + 2 * spacing + 1;
                 colDataType.Width = typeWidth + 2 * spacing + 1;
-                colNullable.Width = measure2.MeasureString("Nullable").Width + 2 * spacing + 1;
+                colNullable.Width = headerMeasure.MeasureString("Nullable").Width + 2 * spacing + 1;
 
-                var remaining = (float)d.LastSection.PageSetup.PageWidth - (float)d.LastSection.PageSetup.LeftMargin - (float)d.LastSection.PageSetup.RightMargin - (float)colDataType.Width - (float)colNullable.Width - (float)(2 * d.LastSection.LastTable.Rows.LeftIndent);
+                var remaining = d.LastSection.PageSetup.PageWidth - d.LastSection.PageSetup.LeftMargin - d.LastSection.PageSetup.RightMargin - colDataType.Width - colNullable.Width - 2 * d.LastSection.LastTable.Rows.LeftIndent;
                 if ((double)colColumn.Width > remaining)
                 {
-                    colColumn.Width = (Unit)remaining;
+                    colColumn.Width = remaining;
                 }
                 else
                 {
                     int minWidth = 300;
-                    if (((float)colColumn.Width + (float)colDataType.Width + (float)colNullable.Width) < minWidth)
+                    if ((colColumn.Width + colDataType.Width + colNullable.Width) < minWidth)
                     {
-                        colColumn.Width = (Unit)(minWidth - (float)colDataType.Width - (float)colNullable.Width);
+                        colColumn.Width = minWidth - colDataType.Width - colNullable.Width;
                     }
                 }
 

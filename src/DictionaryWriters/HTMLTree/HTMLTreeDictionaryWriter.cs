@@ -64,53 +64,53 @@ namespace SQLDataDictionary.DictionaryWriters.HTMLTree
             OnStatusUpdate("Creating object HTML files in directory " + new DirectoryInfo(settings.Folder).FullName);
 
             //Tables
-            for (int table = 0; table < database.Tables.Count; table++)
+            for (int i = 0; i < database.Tables.Count; i++)
             {
-                var x = database.Tables[table];
+                var table = database.Tables[i];
                 // Object pages are named SchemaID.ObjectID.html, for example 5.1234.html, so names
                 // stay unique per object and never depend on object names that may hold characters
                 // a file name cannot.
-                using (StreamWriter sw = new StreamWriter(settings.Folder + "/" + x.SchemaID.ToString() + "." + x.ObjectID.ToString() + ".html"))
+                using (StreamWriter sw = new StreamWriter(settings.Folder + "/" + table.SchemaID.ToString() + "." + table.ObjectID.ToString() + ".html"))
                 {
-                    sw.Write(new ObjectTransformBuilder().GetOutput(x,
-                        TransformBuilder.GetTransform(this, x), argList));
+                    sw.Write(new ObjectTransformBuilder().GetOutput(table,
+                        TransformBuilder.GetTransform(this, table), argList));
                 }
             }
 
             //Views
-            for (int view = 0; view < database.Views.Count; view++)
+            for (int i = 0; i < database.Views.Count; i++)
             {
-                var x = database.Views[view];
+                var view = database.Views[i];
                 // Views share the same naming scheme, so a view and a table with equal ids would
                 // write to the same file.
-                using (StreamWriter sw = new StreamWriter(settings.Folder + "/" + x.SchemaID.ToString() + "." + x.ObjectID.ToString() + ".html"))
+                using (StreamWriter sw = new StreamWriter(settings.Folder + "/" + view.SchemaID.ToString() + "." + view.ObjectID.ToString() + ".html"))
                 {
-                    sw.Write(new ObjectTransformBuilder().GetOutput(x,
-                        TransformBuilder.GetTransform(this, x), argList));
+                    sw.Write(new ObjectTransformBuilder().GetOutput(view,
+                        TransformBuilder.GetTransform(this, view), argList));
                 }
             }
 
             //Procedures
-            for (int procedure = 0; procedure < database.Procedures.Count; procedure++)
+            for (int i = 0; i < database.Procedures.Count; i++)
             {
-                var x = database.Procedures[procedure];
+                var procedure = database.Procedures[i];
                 // Procedures follow the same SchemaID.ObjectID naming.
-                using (StreamWriter sw = new StreamWriter(settings.Folder + "/" + x.SchemaID.ToString() + "." + x.ObjectID.ToString() + ".html"))
+                using (StreamWriter sw = new StreamWriter(settings.Folder + "/" + procedure.SchemaID.ToString() + "." + procedure.ObjectID.ToString() + ".html"))
                 {
-                    sw.Write(new ObjectTransformBuilder().GetOutput(x,
-                        TransformBuilder.GetTransform(this, x), argList));
+                    sw.Write(new ObjectTransformBuilder().GetOutput(procedure,
+                        TransformBuilder.GetTransform(this, procedure), argList));
                 }
             }
 
             //Functions
-            for (int function = 0; function < database.Functions.Count; function++)
+            for (int i = 0; i < database.Functions.Count; i++)
             {
-                var x = database.Functions[function];
+                var function = database.Functions[i];
                 // Functions follow the same SchemaID.ObjectID naming.
-                using (StreamWriter sw = new StreamWriter(settings.Folder + "/" + x.SchemaID.ToString() + "." + x.ObjectID.ToString() + ".html"))
+                using (StreamWriter sw = new StreamWriter(settings.Folder + "/" + function.SchemaID.ToString() + "." + function.ObjectID.ToString() + ".html"))
                 {
-                    sw.Write(new ObjectTransformBuilder().GetOutput(x,
-                        TransformBuilder.GetTransform(this, x), argList));
+                    sw.Write(new ObjectTransformBuilder().GetOutput(function,
+                        TransformBuilder.GetTransform(this, function), argList));
                 }
             }
 

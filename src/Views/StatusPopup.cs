@@ -31,9 +31,9 @@ namespace SQLDataDictionary.Views
             {
                 // Create makes the base folder if it does not exist yet.
                 var localPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
-                var localBaseDir = new FileInfo(localPath + "/Ralnenix_Inc/SQLDataDictionary/status.txt");
+                var statusFile = new FileInfo(localPath + "/Ralnenix_Inc/SQLDataDictionary/status.txt");
                 // Opened in append mode and closed on every call, so earlier lines are kept.
-                using (var sw = new StreamWriter(localBaseDir.FullName, true))
+                using (var sw = new StreamWriter(statusFile.FullName, true))
                 {
                     sw.WriteLine(DateTime.UtcNow.ToString("R") + ": " + args.Status);
                 }

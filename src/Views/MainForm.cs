@@ -33,11 +33,11 @@ namespace SQLDataDictionary.Views
         private ToolStripStatusLabel connectionStatusLabel;
         private ToolStripStatusLabel serverStatusLabel;
         private ToolStripStatusLabel databaseStatusLabel;
-        private ToolStripMenuItem toolStripMenuItem3;
+        private ToolStripMenuItem settingsToolStripMenuItem;
         private ToolStripMenuItem loadToolStripMenuItem;
         private ToolStripMenuItem saveToolStripMenuItem;
         private ToolStripSeparator toolStripSeparator2;
-        private ToolStripMenuItem toolStripMenuItem2;
+        private ToolStripMenuItem importExportToolStripMenuItem;
         private ToolStripSeparator toolStripSeparator1;
         private ToolStripMenuItem importDescriptionsToolStripMenuItem;
         private ToolStripMenuItem exportDescriptionsToolStripMenuItem;
@@ -193,11 +193,11 @@ namespace SQLDataDictionary.Views
             ComponentResourceManager resources = new ComponentResourceManager(typeof(MainForm));
             this.menuStrip1 = new MenuStrip();
             this.fileToolStripMenuItem = new ToolStripMenuItem();
-            this.toolStripMenuItem3 = new ToolStripMenuItem();
+            this.settingsToolStripMenuItem = new ToolStripMenuItem();
             this.loadToolStripMenuItem = new ToolStripMenuItem();
             this.saveToolStripMenuItem = new ToolStripMenuItem();
             this.toolStripSeparator2 = new ToolStripSeparator();
-            this.toolStripMenuItem2 = new ToolStripMenuItem();
+            this.importExportToolStripMenuItem = new ToolStripMenuItem();
             this.importDescriptionsToolStripMenuItem = new ToolStripMenuItem();
             this.exportDescriptionsToolStripMenuItem = new ToolStripMenuItem();
             this.toolStripSeparator1 = new ToolStripSeparator();
@@ -233,24 +233,24 @@ namespace SQLDataDictionary.Views
             // fileToolStripMenuItem
             // 
             this.fileToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
-                this.toolStripMenuItem3,
+                this.settingsToolStripMenuItem,
                 this.toolStripSeparator2,
-                this.toolStripMenuItem2,
+                this.importExportToolStripMenuItem,
                 this.toolStripSeparator1,
                 this.exitToolStripMenuItem});
             this.fileToolStripMenuItem.Name = "fileToolStripMenuItem";
             this.fileToolStripMenuItem.Size = new Size(37, 20);
             this.fileToolStripMenuItem.Text = "&File";
             // 
-            // toolStripMenuItem3
+            // settingsToolStripMenuItem
             // 
-            this.toolStripMenuItem3.DropDownItems.AddRange(new ToolStripItem[] {
+            this.settingsToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
                 this.loadToolStripMenuItem,
                 this.saveToolStripMenuItem});
-            this.toolStripMenuItem3.Name = "toolStripMenuItem3";
-            this.toolStripMenuItem3.Size = new Size(154, 22);
-            this.toolStripMenuItem3.Text = "Settings";
-            this.toolStripMenuItem3.Visible = false;
+            this.settingsToolStripMenuItem.Name = "settingsToolStripMenuItem";
+            this.settingsToolStripMenuItem.Size = new Size(154, 22);
+            this.settingsToolStripMenuItem.Text = "Settings";
+            this.settingsToolStripMenuItem.Visible = false;
             // 
             // loadToolStripMenuItem
             // 
@@ -270,15 +270,15 @@ namespace SQLDataDictionary.Views
             this.toolStripSeparator2.Size = new Size(151, 6);
             this.toolStripSeparator2.Visible = false;
             // 
-            // toolStripMenuItem2
+            // importExportToolStripMenuItem
             // 
-            this.toolStripMenuItem2.DropDownItems.AddRange(new ToolStripItem[] {
+            this.importExportToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
                 this.importDescriptionsToolStripMenuItem,
                 this.exportDescriptionsToolStripMenuItem});
-            this.toolStripMenuItem2.Name = "toolStripMenuItem2";
-            this.toolStripMenuItem2.Size = new Size(154, 22);
-            this.toolStripMenuItem2.Text = "Import / Export";
-            this.toolStripMenuItem2.Visible = false;
+            this.importExportToolStripMenuItem.Name = "importExportToolStripMenuItem";
+            this.importExportToolStripMenuItem.Size = new Size(154, 22);
+            this.importExportToolStripMenuItem.Text = "Import / Export";
+            this.importExportToolStripMenuItem.Visible = false;
             // 
             // importDescriptionsToolStripMenuItem
             // 

@@ -66,9 +66,9 @@ namespace SQLDataDictionary.Builders
                     // Decoded with the stylesheet's output encoding, which matches the bytes the
                     // writer produced.
                     using (MemoryStream newMs = new MemoryStream(ms.ToArray()))
-                    using (StreamReader sw = new StreamReader(newMs, xslTrans.OutputSettings.Encoding))
+                    using (StreamReader reader = new StreamReader(newMs, xslTrans.OutputSettings.Encoding))
                     {
-                        return sw.ReadToEnd();
+                        return reader.ReadToEnd();
                     }
                 }
             }
